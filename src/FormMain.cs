@@ -80,6 +80,7 @@ namespace Conversions
 			resources.ApplyResources(this.buttonParse1, "buttonParse1");
 			this.buttonParse1.Name = "buttonParse1";
 			this.buttonParse1.UseVisualStyleBackColor = true;
+			this.buttonParse1.Click += new System.EventHandler(this.buttonParse1_Click);
 			// 
 			// labelParse1
 			// 
@@ -96,6 +97,8 @@ namespace Conversions
 			this.Controls.Add(this.labelInput);
 			this.Controls.Add(this.labelConvertLdif2Xml);
 			this.Controls.Add(this.buttonLdif2Xml);
+			this.Controls.Add(this.labelParse1);
+			this.Controls.Add(this.buttonParse1);
 			this.Name = "FormMain";
 			this.Load += new System.EventHandler(this.FormMainLoad);
 			this.ResumeLayout(false);
@@ -340,8 +343,7 @@ namespace Conversions
 
 		/// <summary>
 		/// Reads a Contacts XML file and writes each child element of each Contact as a "name =
-		/// value" line, with a blank line after each contact. No handler is attached to this button
-		/// in InitializeComponent, and the button is not added to the form's controls.
+		/// value" line, with a blank line after each contact.
 		/// </summary>
 		void buttonParse1_Click(object sender, EventArgs e)
 		{

@@ -77,6 +77,19 @@ namespace Conversions.Tests
 			Assert.Equal("1", (string)contacts[0].Element("ModifyTimeStamp"));
 			Assert.Equal("Bob", (string)contacts[1].Element("FirstName"));
 		}
+
+		[Fact]
+		public void ParseWritesNameValueLinesPerContact()
+		{
+			string inputPath = Path.Combine(dir, "in.ldif");
+			File.WriteAllText(inputPath, "givenName: Anna\n\ndn: cn=Bob\ngivenName: Bob\n\n");
+			string xmlPath = Click("buttonLdif2Xml", inputPath, "out.xml");
+
+			Assert.Equal(new[] { "This is my file with PO sets.",
+					"FileAsPO = , Anna", "FileAsTB = \"\"", "FirstName = Anna", "",
+					"FileAsPO = , Bob", "FileAsTB = cn=Bob", "FirstName = Bob", "" },
+				File.ReadAllLines(Click("buttonParse1", xmlPath, "out.txt")));
+		}
 		#endregion
 	}
 }
