@@ -121,8 +121,8 @@ namespace Conversions
 
 		/// <summary>
 		/// Converts the LDIF file at the input path into a Contacts XML file at the output path. A
-		/// contact is written each time a line without a colon is read, so a last record with no
-		/// blank line after it is never written.
+		/// contact is written each time a line without a colon is read, and a last record with no
+		/// blank line after it is written once the input ends.
 		/// </summary>
 		void buttonLdif2Xml_Click(object sender, EventArgs e)
 		{
@@ -171,8 +171,8 @@ namespace Conversions
 						// A second colon right after the name marks a Base64 value. The value then
 						// starts three characters past the first colon ("name:: value"), and a
 						// plain value starts two past it ("name: value"). A line that ends right
-						// at the colon makes this Substring throw.
-						if(s.Substring((delim_pos+1), 1).Equals(":"))
+						// at the colon ("name:") gives an empty value.
+						if(s.Length > delim_pos+1 && s.Substring((delim_pos+1), 1).Equals(":"))
 						{
 							// encoded as UTF 8 with what appears to be Base64 encoding
 							string posValueEncoded = s.Substring((delim_pos+3));
@@ -185,7 +185,7 @@ namespace Conversions
 						}
 						else
 						{
-							posValue = s.Substring((delim_pos+2));
+							posValue = s.Length > delim_pos+1 ? s.Substring((delim_pos+2)) : "";
 						}
 	
 						// Names are matched case-sensitively, so "modifyTimeStamp" is skipped
@@ -332,6 +332,10 @@ namespace Conversions
 						}
 					}
 				}
+				
+				// a last record with no blank line after it is still in progress
+				if(!contact.dn.Equals(""))
+					contact.WriteXML(w);
 				
 				sr.Close();
 			}

@@ -79,6 +79,17 @@ namespace Conversions.Tests
 		}
 
 		[Fact]
+		public void ConvertKeepsEmptyValuesAndTheLastRecordWithoutBlankLine()
+		{
+			XElement[] contacts = ConvertLdif("dn: cn=Anna\ndescription:\ngivenName: Anna\n\ndn: cn=Bob\ngivenName: Bob");
+
+			Assert.Equal(2, contacts.Length);
+			Assert.Null(contacts[0].Element("Body"));
+			Assert.Equal("Anna", (string)contacts[0].Element("FirstName"));
+			Assert.Equal("Bob", (string)contacts[1].Element("FirstName"));
+		}
+
+		[Fact]
 		public void ParseWritesNameValueLinesPerContact()
 		{
 			string inputPath = Path.Combine(dir, "in.ldif");
