@@ -92,14 +92,12 @@ namespace Conversions.Tests
 		[Fact]
 		public void ParseWritesNameValueLinesPerContact()
 		{
-			string inputPath = Path.Combine(dir, "in.ldif");
-			File.WriteAllText(inputPath, "givenName: Anna\n\ndn: cn=Bob\ngivenName: Bob\n\n");
-			string xmlPath = Click("buttonLdif2Xml", inputPath, "out.xml");
+			ConvertLdif("givenName: Anna\n\ndn: cn=Bob\ngivenName: Bob\n\n");
 
 			Assert.Equal(new[] { "This is my file with PO sets.",
 					"FileAsPO = , Anna", "FileAsTB = \"\"", "FirstName = Anna", "",
 					"FileAsPO = , Bob", "FileAsTB = cn=Bob", "FirstName = Bob", "" },
-				File.ReadAllLines(Click("buttonParse1", xmlPath, "out.txt")));
+				File.ReadAllLines(Click("buttonParse1", Path.Combine(dir, "out.xml"), "out.txt")));
 		}
 		#endregion
 	}
