@@ -154,6 +154,10 @@ namespace Conversions
 				
 				while ((s = sr.ReadLine()) != null)
 				{
+					// a line starting with a space continues the line before it, less that space
+					while(sr.Peek() == ' ')
+						s += sr.ReadLine().Substring(1);
+					
 					// split each line at the : divider
 					int delim_pos = s.IndexOf(":");
 					

@@ -65,7 +65,7 @@ namespace Conversions.Tests
 		{
 			string encoded = Convert.ToBase64String(Encoding.UTF8.GetBytes("Café"));
 			XElement[] contacts = ConvertLdif("dn: cn=Anna Smith\nobjectclass: top\ngivenName: Anna\nsn: Smith\n"
-				+ "description:: " + encoded + "\nmodifytimestamp: 1\nmodifyTimeStamp: 2\n\n"
+				+ "description:: " + encoded.Substring(0, 4) + "\n " + encoded.Substring(4) + "\nmodifytimestamp: 1\nmodifyTimeStamp: 2\n\n"
 				+ "dn: cn=Bob\ngivenName: Bob\n\n");
 
 			Assert.Equal(2, contacts.Length);
