@@ -144,7 +144,9 @@ namespace Conversions
 			// The matching end tag is written by Close, which closes any elements still open.
 			w.WriteStartElement("Contacts");
 			
-			// read in thunderbird ldif entries from thunder-export.ldif
+			// read in thunderbird ldif entries from thunder-export.ldif; leaving this block, even
+			// by an exception, closes the writer, which also writes the end tags still open
+			using(w)
 			using(StreamReader sr = File.OpenText(inputPath))
 			{
 				string s;
@@ -343,8 +345,7 @@ namespace Conversions
 				
 				sr.Close();
 			}
-			// Flush and Close are reached only when the whole input parses. An exception leaves
-			// the writer unclosed.
+			// the writer is already closed here, so these do nothing
 			w.Flush();
 			w.Close();
 		}
