@@ -172,8 +172,8 @@ namespace Conversions
 					}
 					else
 					{
-						string posName = s.Substring(0, delim_pos);
-						string posValue;
+						string fieldName = s.Substring(0, delim_pos);
+						string fieldValue;
 						// A second colon right after the name marks a Base64 value. The value then
 						// starts three characters past the first colon ("name:: value"), and a
 						// plain value starts two past it ("name: value"). A line that ends right
@@ -181,128 +181,128 @@ namespace Conversions
 						if(s.Length > delim_pos+1 && s.Substring((delim_pos+1), 1).Equals(":"))
 						{
 							// encoded as UTF 8 with what appears to be Base64 encoding
-							string posValueEncoded = s.Substring((delim_pos+3));
+							string fieldValueEncoded = s.Substring((delim_pos+3));
 							// FromBase64String throws FormatException on malformed input, and
 							// nothing here catches it.
-							byte[] Base64Decoded = Convert.FromBase64String(posValueEncoded);
+							byte[] Base64Decoded = Convert.FromBase64String(fieldValueEncoded);
 							// decode the UTF-8 bytes
 							UTF8Encoding enc = new UTF8Encoding();
-							posValue = enc.GetString(Base64Decoded);
+							fieldValue = enc.GetString(Base64Decoded);
 						}
 						else
 						{
-							posValue = s.Length > delim_pos+1 ? s.Substring((delim_pos+2)) : "";
+							fieldValue = s.Length > delim_pos+1 ? s.Substring((delim_pos+2)) : "";
 						}
 	
 						// Names are matched case-sensitively, so "modifyTimeStamp" is skipped
 						// while "modifytimestamp" is stored. A name seen twice in one record keeps
 						// only its last value.
-						switch(posName)
+						switch(fieldName)
 						{
 							case "dn":
-								contact.dn = posValue;
+								contact.dn = fieldValue;
 								break;
 							case "givenName":
-								contact.givenName = posValue;
+								contact.givenName = fieldValue;
 								break;
 							case "sn":
-								contact.sn = posValue;
+								contact.sn = fieldValue;
 								break;
 							case "cn":
-								contact.cn = posValue;
+								contact.cn = fieldValue;
 								break;
 							case "mozillaNickname":
-								contact.mozillaNickname = posValue;
+								contact.mozillaNickname = fieldValue;
 								break;
 							case "mail":
-								contact.mail = posValue;
+								contact.mail = fieldValue;
 								break;
 							case "mozillaSecondEmail":
-								contact.mozillaSecondEmail = posValue;
+								contact.mozillaSecondEmail = fieldValue;
 								break;
 							case "modifytimestamp":
-								contact.modifytimestamp = posValue;
+								contact.modifytimestamp = fieldValue;
 								break;
 							case "telephoneNumber":
-								contact.telephoneNumber = posValue;
+								contact.telephoneNumber = fieldValue;
 								break;
 							case "homePhone":
-								contact.homePhone = posValue;
+								contact.homePhone = fieldValue;
 								break;
 							case "fax":
-								contact.fax = posValue;
+								contact.fax = fieldValue;
 								break;
 							case "pager":
-								contact.pager = posValue;
+								contact.pager = fieldValue;
 								break;
 							case "mobile":
-								contact.mobile = posValue;
+								contact.mobile = fieldValue;
 								break;
 							case "homeStreet":
-								contact.homeStreet = posValue;
+								contact.homeStreet = fieldValue;
 								break;
 							case "mozillaHomeStreet2":
-								contact.mozillaHomeStreet2 = posValue;
+								contact.mozillaHomeStreet2 = fieldValue;
 								break;
 							case "mozillaHomeLocalityName":
-								contact.mozillaHomeLocalityName = posValue;
+								contact.mozillaHomeLocalityName = fieldValue;
 								break;
 							case "mozillaHomeState":
-								contact.mozillaHomeState = posValue;
+								contact.mozillaHomeState = fieldValue;
 								break;
 							case "mozillaHomePostalCode":
-								contact.mozillaHomePostalCode = posValue;
+								contact.mozillaHomePostalCode = fieldValue;
 								break;
 							case "mozillaHomeCountryName":
-								contact.mozillaHomeCountryName = posValue;
+								contact.mozillaHomeCountryName = fieldValue;
 								break;
 							case "street":
-								contact.street = posValue;
+								contact.street = fieldValue;
 								break;
 							case "mozillaWorkStreet2":
-								contact.mozillaWorkStreet2 = posValue;
+								contact.mozillaWorkStreet2 = fieldValue;
 								break;
 							case "l":
-								contact.l = posValue;
+								contact.l = fieldValue;
 								break;
 							case "st":
-								contact.st = posValue;
+								contact.st = fieldValue;
 								break;
 							case "postalCode":
-								contact.postalCode = posValue;
+								contact.postalCode = fieldValue;
 								break;
 							case "c":
-								contact.c = posValue;
+								contact.c = fieldValue;
 								break;
 							case "title":
-								contact.title = posValue;
+								contact.title = fieldValue;
 								break;
 							case "department":
-								contact.department = posValue;
+								contact.department = fieldValue;
 								break;
 							case "company":
-								contact.company = posValue;
+								contact.company = fieldValue;
 								break;
 							case "mozillaWorkUrl":
-								contact.mozillaWorkUrl = posValue;
+								contact.mozillaWorkUrl = fieldValue;
 								break;
 							case "mozillaHomeUrl":
-								contact.mozillaHomeUrl = posValue;
+								contact.mozillaHomeUrl = fieldValue;
 								break;
 							case "mozillaCustom1":
-								contact.mozillaCustom1 = posValue;
+								contact.mozillaCustom1 = fieldValue;
 								break;
 							case "mozillaCustom2":
-								contact.mozillaCustom2 = posValue;
+								contact.mozillaCustom2 = fieldValue;
 								break;
 							case "mozillaCustom3":
-								contact.mozillaCustom3 = posValue;
+								contact.mozillaCustom3 = fieldValue;
 								break;
 							case "mozillaCustom4":
-								contact.mozillaCustom4 = posValue;
+								contact.mozillaCustom4 = fieldValue;
 								break;
 							case "description":
-								contact.description = posValue;
+								contact.description = fieldValue;
 								break;
 
 							// skip these
@@ -402,14 +402,14 @@ namespace Conversions
 					while(r.IsStartElement())
 					{
 						// get the name of this element, which is one of the PO fields
-						string PossessionName = r.Name;
+						string fieldName = r.Name;
 						
 						// if it's empty, skip it since the IsStartElement will falsely trigger next time
 						if(r.IsEmptyElement)
 						{
 							// An empty element has no end tag to read, so it gets an empty quoted
 							// value and a single Read takes the reader past it.
-							sw.WriteLine(PossessionName + " = \"\"");
+							sw.WriteLine(fieldName + " = \"\"");
 							// go to next PO
 							r.Read();
 						}
@@ -419,10 +419,10 @@ namespace Conversions
 							r.ReadStartElement();
 							
 							// get the PO value
-							string PossessionValue = r.ReadContentAsString();
+							string fieldValue = r.ReadContentAsString();
 							
 							// output it
-							sw.WriteLine(PossessionName + " = " + PossessionValue);
+							sw.WriteLine(fieldName + " = " + fieldValue);
 							
 							// end that PO
 							r.ReadEndElement();
